@@ -27,10 +27,8 @@ namespace Life
 
     public class Server
     {
-        /// <summary>The players the server side has put in game.</summary>
         public readonly List<Player> Players = new List<Player>();
 
-        /// <summary>Raised by the server side with the player, the amount and the reason.</summary>
         public Action<Player, double, string> OnPlayerMoneyEvent;
 
         public List<Player> GetAllInGamePlayers() => new List<Player>(Players);
