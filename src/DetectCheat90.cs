@@ -25,9 +25,10 @@ namespace DetectCheat90
             
             Debug.Log("90DetectCheat Made In lorveria");
 
-            // The loop never ends and any exception from a pass is swallowed, so one failing
-            // player check does not stop later passes; about five passes run each second.
-            _ = Task.Run(async () =>
+            // The loop never ends and any exception is swallowed, so one failing player check
+            // stops neither the rest of its pass nor later passes; about five passes run each
+            // second, on the caller's (main) thread, where engine objects may be read.
+            _ = new Func<Task>(async () =>
             {
                 while (true)
                 {
@@ -42,7 +43,7 @@ namespace DetectCheat90
 
                     await Task.Delay(200);
                 }
-            });
+            })();
             // Handler is added once at init; it fires for every money event and only passes on
             // amounts above the threshold.
             Nova.server.OnPlayerMoneyEvent += MoneyCah;
@@ -52,7 +53,8 @@ namespace DetectCheat90
         {
             foreach (var player in Nova.server.GetAllInGamePlayers())
             {
-                PlayerAnalyse(player);
+                try { PlayerAnalyse(player); }
+                catch (Exception) { }
             }
             
         }

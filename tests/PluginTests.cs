@@ -12,6 +12,15 @@ public class PluginTests
 {
     static readonly StringWriter Output = new StringWriter();
     static readonly DetectCheat90.DetectCheat90 Plugin = new DetectCheat90.DetectCheat90(null);
+    static readonly MainThread Main = new MainThread();
+
+    // Stands for the engine's main thread: counts the work handed back to it.
+    class MainThread : SynchronizationContext
+    {
+        public int Posts;
+
+        public override void Post(SendOrPostCallback d, object state) { Posts++; base.Post(d, state); }
+    }
 
     // A static constructor runs before the first test, so every test plays against a started plugin;
     // enough pool threads keep its scan loop from waiting behind the test runner's.
@@ -19,7 +28,10 @@ public class PluginTests
     {
         Console.SetOut(Output);
         ThreadPool.SetMinThreads(8, 8);
+        var runner = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(Main);
         Plugin.OnPluginInit();
+        SynchronizationContext.SetSynchronizationContext(runner);
     }
 
     // Console.SetOut wraps the writer in one that locks on itself.
@@ -46,6 +58,7 @@ public class PluginTests
     {
         Assert.True(Saw("90DetectCheat Made In lorveria"));
         Assert.Single(Nova.server.OnPlayerMoneyEvent.GetInvocationList());
+        Assert.True(Main.Posts > 0);
     }
 
     [Fact]
