@@ -46,7 +46,7 @@ namespace DetectCheat90
             })();
             // Handler is added once at init; it fires for every money event and only passes on
             // amounts above the threshold.
-            Nova.server.OnPlayerMoneyEvent += MoneyCah;
+            Nova.server.OnPlayerMoneyEvent += MoneyCash;
         }
 
         private void VerifPlayer()
@@ -66,7 +66,7 @@ namespace DetectCheat90
             VerifPlayer(player);
         }
 
-        void MoneyCah(Player player, double prix, string Resaon)
+        void MoneyCash(Player player, double prix, string reason)
         {
             // Exactly 5,000,000 is not reported; 5,000,001 is.
             if (prix <= 5000000)
