@@ -158,9 +158,7 @@ namespace DetectCheat90
         {
             string IpPlayer = player.conn.identity.connectionToClient.address;
             
-            bool IsAdmin = player.IsAdmin;
-            
-            if (player.setup.transform.localScale != new Vector3(1.0f, 1.0f, 1.0f) && IsAdmin != true)
+            if (player.setup.transform.localScale != new Vector3(1.0f, 1.0f, 1.0f) && !player.IsAdmin)
             {
                 string Raison = $"<#e72e2e>Joueur en Vanish";
                 MessageAdmin(player, Raison);
