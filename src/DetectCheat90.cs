@@ -158,7 +158,7 @@ namespace DetectCheat90
         {
             string IpPlayer = player.conn.identity.connectionToClient.address;
             
-            if (player.setup.transform.localScale != new Vector3(1.0f, 1.0f, 1.0f) && !player.IsAdmin)
+            if (player.setup.transform.localScale != Vector3.one && !player.IsAdmin)
             {
                 string Raison = $"<#e72e2e>Joueur en Vanish";
                 MessageAdmin(player, Raison);

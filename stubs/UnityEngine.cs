@@ -14,6 +14,8 @@ namespace UnityEngine
 
         public static Vector3 zero => new Vector3(0, 0, 0);
 
+        public static Vector3 one => new Vector3(1, 1, 1);
+
         public static bool operator ==(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
 
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -25,7 +27,7 @@ namespace UnityEngine
 
     public class Transform
     {
-        public Vector3 localScale = new Vector3(1, 1, 1);
+        public Vector3 localScale = Vector3.one;
     }
 
     public enum KeyCode { None, E }
