@@ -15,7 +15,7 @@ namespace DetectCheat90
     
     public class DetectCheat90 : Plugin
     {
-        public DetectCheat90(Life.IGameAPI api) : base(api)
+        public DetectCheat90(IGameAPI api) : base(api)
         {
         }
         
